@@ -49,6 +49,7 @@ public class LoadAssets : MonoBehaviour {
     bool changePosition;
 
     public GameObject MoreGamesPanel;
+    public string MoreGamesURL = "https://moregames.example/MoreGames.xml";
 
 
     IEnumerator Start()
@@ -56,7 +57,7 @@ public class LoadAssets : MonoBehaviour {
         // Runs before the XML arrives, so URL.Length is still the Inspector array length. With 3
         // entries, each horizontal offset moves 120 units and the panel widens by 240.
         ChangetoFit();
-        string url = "https://moregames.example/MoreGames.xml";
+        string url = MoreGamesURL;
 
         // Started before the download so that "In" fires 5 seconds after Start, whether or not the
         // request succeeds.
@@ -192,6 +193,7 @@ public class LoadAssets : MonoBehaviour {
         // The button string is a 1-based game number, so "1" selects Selecter[0] and
         // LargeImage[0]. Text that is not an integer throws FormatException.
         int index = int.Parse(button);
+        SelectedURL = OpenURL[index - 1];
         ButtonSelecter(index);
         foreach (GameObject obj in LargeImage)
         {

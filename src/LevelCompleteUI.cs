@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class LevelCompleteUI : MonoBehaviour {
+    public static bool remove_ads;
+}
