@@ -117,6 +117,7 @@ public class LoadAssets : MonoBehaviour {
                 counter2++;
 
             }
+            counter++;
 
 
         }
@@ -197,14 +198,14 @@ public class LoadAssets : MonoBehaviour {
         ButtonSelecter(index);
         foreach (GameObject obj in LargeImage)
         {
-            if (obj.activeInHierarchy)
+            if (obj.activeInHierarchy && obj != LargeImage[index - 1])
             {
                 obj.GetComponent<Animator>().SetTrigger("Out");
                 StartCoroutine(waitAnimationIn(obj));
 
             }
         }
-        // The chosen banner reappears after 0.2 seconds, while banners that were active play "Out"
+        // The chosen banner shows after 0.2 seconds, while other banners that were active play "Out"
         // and are hidden at 0.5 seconds.
         StartCoroutine(waitAnimationOut(LargeImage[index - 1]));
     }
