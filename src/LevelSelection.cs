@@ -10,7 +10,7 @@ public class LevelSelection : MonoBehaviour {
     public Stars[] levelwiseStars;
     public GameObject[] levelList;
     public Sprite[] LevelImgList;
-    private int LocalCounter;
+    private int LevelImgIndex;
 
     public GameObject[] totalObjectivesList;
     public GameObject LevelUIPanel;
@@ -37,15 +37,14 @@ public class LevelSelection : MonoBehaviour {
     }
 
     void Initialize() {
-        string getMissionMode = "MissionMode_" + UIController.SelectedMissionMode;
-        if (!PlayerPrefs.HasKey(getMissionMode)) {
-            PlayerPrefs.SetInt(getMissionMode, 1);
+        string missionModeKey = "MissionMode_" + UIController.SelectedMissionMode;
+        if (!PlayerPrefs.HasKey(missionModeKey)) {
+            PlayerPrefs.SetInt(missionModeKey, 1);
         }
     }
 
     public static int GetTotalUnlockLevels() {
-        int val = PlayerPrefs.GetInt("MissionMode_" + UIController.SelectedMissionMode);
-        return val;
+        return PlayerPrefs.GetInt("MissionMode_" + UIController.SelectedMissionMode);
     }
 
     public static void SetTotalUnlockLevels() {
@@ -59,20 +58,19 @@ public class LevelSelection : MonoBehaviour {
     }
 
     public static int GetTotalStarsInEachLevel(int levelno) {
-        int val = PlayerPrefs.GetInt("MissionModeStars_" + UIController.SelectedMissionMode + "_" + levelno, 0);
-        return val;
+        return PlayerPrefs.GetInt("MissionModeStars_" + UIController.SelectedMissionMode + "_" + levelno, 0);
     }
 
     public static void SetTotalStarsInEachLevel(int newVal) {
         if (UIController.LevelStar > GetTotalStarsInEachLevel(UIController.SelectedLevel)) {
-            int tap = GetTotalStarsInEachLevel(UIController.SelectedLevel);
-            tap += newVal;
+            int stars = GetTotalStarsInEachLevel(UIController.SelectedLevel);
+            stars += newVal;
 
-            if (tap > 3) {
-                tap = 3;
+            if (stars > 3) {
+                stars = 3;
             }
 
-            PlayerPrefs.SetInt("MissionModeStars_" + UIController.SelectedMissionMode + "_" + UIController.SelectedLevel, tap);
+            PlayerPrefs.SetInt("MissionModeStars_" + UIController.SelectedMissionMode + "_" + UIController.SelectedLevel, stars);
         }
     }
     
@@ -87,32 +85,28 @@ public class LevelSelection : MonoBehaviour {
     public void CheckToUpdateLevelsUnlock() {
         Initialize();
 
-        int totalAlotofLevelUnlocked = 0;
-        int count = 0;
-
         for (int i = 0; i < 10; i++) {
             levelList[i].GetComponent<Button>().interactable = false;
             levelList[i].GetComponent<Image>().sprite = LevelImgList[3];
         }
 
-        totalAlotofLevelUnlocked = GetTotalUnlockLevels();
+        int totalLevelsUnlocked = GetTotalUnlockLevels();
 
         DisableAllStars();
 
-        LocalCounter = 0;
-        for (int i = 0; i < totalAlotofLevelUnlocked; i++) {
-            levelList[i].GetComponent<Image>().sprite = LevelImgList[LocalCounter];
+        LevelImgIndex = 0;
+        for (int i = 0; i < totalLevelsUnlocked; i++) {
+            levelList[i].GetComponent<Image>().sprite = LevelImgList[LevelImgIndex];
             levelList[i].GetComponent<Button>().interactable = true;
             levelList[i].GetComponent<Image>().SetNativeSize();
             
-            if (LocalCounter == 2) {
-                LocalCounter = 0;
+            if (LevelImgIndex == 2) {
+                LevelImgIndex = 0;
             } else {
-                LocalCounter++;
+                LevelImgIndex++;
             }
 
-            count = i + 1;
-            count = GetTotalStarsInEachLevel(count);
+            int count = GetTotalStarsInEachLevel(i + 1);
 
             for (int j = 0; j < count; j++) {
                 levelwiseStars[i].totalStar[j].SetActive(true);
