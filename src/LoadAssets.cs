@@ -130,18 +130,6 @@ public class LoadAssets : MonoBehaviour {
     public void ChangetoFit()
     {
         Debug.Log(Panel.rect);
-        Rect newRect = Panel.rect;
-        newRect.Set(Panel.rect.x, Panel.rect.y, Panel.rect.width, Panel.rect.height);
-
-        float totalWidth = Panel.rect.width;
-        float columnWidth = totalWidth / columnCount;
-        float scaleFactor = columnWidth / Cell.rect.width;
-
-        float cellWidth = Cell.rect.width * scaleFactor;
-
-        float SimpleMath = cellWidth * URL.Length;
-        float value = SimpleMath * URL.Length;
-
 
         Panel.offsetMin = new Vector2(Panel.offsetMin.x - (40 * URL.Length), Panel.offsetMin.y);
         Panel.offsetMax = new Vector2(Panel.offsetMax.x + (40 * URL.Length), Panel.offsetMax.y);

@@ -198,7 +198,6 @@ namespace UnityEngine {
     public struct Rect {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public void Set(float x, float y, float width, float height) { this = new Rect(x, y, width, height); }
         public override string ToString() { return $"(x:{x}, y:{y}, width:{width}, height:{height})"; }
     }
 
