@@ -25,7 +25,7 @@ public class UIController : MonoBehaviour {
     public GameObject moreGames;
 
     GameObject PopUpObj;
-    string temp = string.Empty;
+    string pendingProductID = string.Empty;
 
     private void OnEnable() {
         Time.timeScale = 1f;
@@ -58,16 +58,16 @@ public class UIController : MonoBehaviour {
 
     public void CurrencyPack(string val) {
         if (AdsManager.Instance) {
-            temp = val;
+            pendingProductID = val;
             AdsManager.Instance.OnItemPurchased += Instance_OnItemPurchased;
-            AdsManager.Instance.PurchaseProduct(temp);
+            AdsManager.Instance.PurchaseProduct(pendingProductID);
             
         }
     }
 
     void Instance_OnItemPurchased(bool _result, string _productID) {
 
-        if(_productID == temp && _result) {
+        if(_productID == pendingProductID && _result) {
             if(_productID == "cp_1") {
                 Constants.SetTotalCash(500);
             }
@@ -167,7 +167,7 @@ public class UIController : MonoBehaviour {
     }
 
     void PopUpShow(GameObject freeCash) {
-        PopUpObj = (GameObject)Instantiate(freeCash);
+        PopUpObj = Instantiate(freeCash);
         PopUpObj.gameObject.transform.SetParent(gameObject.transform, false);
     }
 

@@ -30,7 +30,7 @@ namespace UnityEngine {
                 .SelectMany(go => go.components.Prepend<Object>(go)).OfType<T>().ToArray();
         }
 
-        public static Object Instantiate(Object original) { return (Object)original.MemberwiseClone(); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)original.MemberwiseClone(); }
     }
 
     public class GameObject : Object {
